@@ -1,0 +1,69 @@
+using Close.Controls;
+using Close.Properties;
+using System;
+
+namespace Close.controls.MenuPanels
+{
+    internal class GameDetail : NotifyItemBase
+    {
+        public ushort Id { get; set; }
+        public double TimeElapsed { get; set; }
+        public DateTime LastPlayedDate { get; set; }
+        public byte State { get; set; }
+
+        public GameDetail(ushort id, double playedTime, DateTime date, byte state)
+        {
+            this.Id = id;
+            this.TimeElapsed = playedTime;
+            this.LastPlayedDate = date;
+            this.State = state;
+        }
+
+        public string StateString
+        {
+            get
+            {
+                switch (State)
+                {
+                    case (byte)SolvedState.Resi: return Resources.StateResi;
+                    case (byte)SolvedState.Vyreseno: return Resources.StateVyreseno;
+                    case (byte)SolvedState.Nereseno: return Resources.StateNereseno;
+                    // Any byte outside the three SolvedState values throws when the state is
+                    // displayed.
+                    default: throw new ApplicationException("Incorrect game state");
+                }
+            }
+        }
+
+        public string TimeElapsedString
+        {
+            get
+            {
+                TimeSpan tmsp = TimeSpan.FromSeconds(TimeElapsed);
+                if (tmsp.Hours == 0)
+                {
+                    // Under one hour, hours are dropped and minutes stay unpadded, e.g. 125
+                    // seconds gives "2:05"; 3725 seconds gives "1:02:05" below.
+                    return string.Format("{1}:{2}", tmsp.Hours, tmsp.Minutes, tmsp.Seconds.ToString("00"));
+                }
+                // Hours come from TimeSpan.Hours, so a full day or more wraps, e.g. 90000 seconds
+                // shows "1:00:00".
+                return string.Format("{0}:{1}:{2}", tmsp.Hours, tmsp.Minutes.ToString("00"), tmsp.Seconds.ToString("00"));
+            }
+        }
+
+        public string LastPlayedDateString
+        {
+            get
+            {
+                // DateTime.MinValue marks a game never played and shows as an empty cell.
+                if (this.LastPlayedDate.Equals(DateTime.MinValue))
+                {
+                    return string.Empty;
+                }
+                // Formatted with the current culture, so it follows MobileGlobalization changes.
+                return this.LastPlayedDate.ToString();
+            }
+        }
+    }
+}
