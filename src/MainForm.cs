@@ -51,7 +51,7 @@ namespace Close
 
 			MyLog.Write(MyLog.LogType.Message, "Application started", String.Format("{0}:{1}x{2}", ThemeClass.Settings.AutoSizeHeight, ThemeClass.Settings.DisplayWidth, ThemeClass.Settings.DisplayHeight));
 
-			Host.Bounds = new System.Drawing.Rectangle(0, 0, ThemeClass.Settings.DisplayHeight, ThemeClass.Settings.DisplayWidth);
+			Host.Bounds = new System.Drawing.Rectangle(0, 0, ThemeClass.Settings.DisplayWidth, ThemeClass.Settings.DisplayHeight);
 
 			if (ThemeClass.Settings.PowerSaving == false)
 			{
@@ -205,6 +205,7 @@ namespace Close
 			if (ReLoadLevels == true)
 			{
 				GameDatabase gd = GameDatabase.GamesData;
+				gd.RefreshData();
 				_levelMenu.Reload();
 			}
 		}

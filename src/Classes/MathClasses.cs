@@ -163,7 +163,7 @@ namespace Close.Classes
      /// <summary>
      /// deni se v lockalizovanem prostredi obcas chybny vypocet double!
      /// </summary>
-    static class MobileGlobalization
+    static partial class MobileGlobalization
     {
         static MobileGlobalization()
         {
@@ -172,18 +172,5 @@ namespace Close.Classes
                 CurrentUICulture = new CultureInfo("EN", true);
             #endif
         }
-            #region Properties
-
-            /// <summary>
-            /// Gets or sets the CurrentCulture property
-            /// </summary>
-            public static CultureInfo CurrentCulture { get; set; }
-
-            /// <summary>
-            /// Gets or sets the CurrentUICulture property
-            /// </summary>
-            public static CultureInfo CurrentUICulture { get; set; }
-
-            #endregion Properties
     }
 }

@@ -7,7 +7,7 @@ namespace Close.Classes
 	/// <summary>
 	/// Helper class for globalization
 	/// </summary>
-	public static class MobileGlobalization
+	public static partial class MobileGlobalization
 	{
 		public static event EventHandler CurrentCultureChanged;
 
@@ -54,9 +54,10 @@ namespace Close.Classes
 
 		private static void SetCultureInfo(string fieldName, CultureInfo cultureInfo)
 		{
-			// Writes the runtime's private static default culture field; a runtime without that
-			// field makes GetField return null and SetValue throw.
-			FieldInfo field = typeof(CultureInfo).GetField(fieldName, BindingFlags.NonPublic | BindingFlags.Static);
+			// Writes the runtime's private static default culture field; Mono keeps the defaults
+			// under the names of the thread defaults instead.
+			FieldInfo field = typeof(CultureInfo).GetField(fieldName, BindingFlags.NonPublic | BindingFlags.Static)
+				?? typeof(CultureInfo).GetField(fieldName == "m_userDefaultUICulture" ? "s_DefaultThreadCurrentUICulture" : "s_DefaultThreadCurrentCulture", BindingFlags.NonPublic | BindingFlags.Static);
 
 			field.SetValue(null, cultureInfo);
 		}

@@ -156,10 +156,10 @@ namespace Close.Classes
 		{
 			get
 			{
-                // The directory is taken from the calling assembly's CodeBase, cut at the last
-                // backslash.
+                // The directory is the one of the calling assembly, read from its CodeBase
+                // address.
                 string codeBase = Assembly.GetCallingAssembly().GetName().CodeBase;
-                string aktualniPutkaExe = codeBase.Substring(0, codeBase.LastIndexOf("\\"));
+                string aktualniPutkaExe = Path.GetDirectoryName(new Uri(codeBase).LocalPath);
 				if (!Directory.Exists(aktualniPutkaExe))
 				{
 					Directory.CreateDirectory(aktualniPutkaExe);

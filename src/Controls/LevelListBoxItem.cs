@@ -1,3 +1,5 @@
+using Close.controls.MenuPanels;
+
 namespace Close.Controls
 {
 	/// <summary>
@@ -5,12 +7,12 @@ namespace Close.Controls
 	/// </summary>
 	internal class LevelListBoxItem : NotifyItemBase
 	{
-		LevelCategory category;
+		LevelDetail category;
 
 		/// <summary>
 		/// 菜单项代表的关卡分组对象
 		/// </summary>
-		public LevelCategory Category
+		public LevelDetail Category
 		{
 			get
 			{

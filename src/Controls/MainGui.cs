@@ -772,10 +772,10 @@ namespace Close.Controls
             {
                 // Blanks are stored as '0', which the constructor turns back into ' ' when
                 // loading.
-                global::Close.Data.GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.Solved);
+                global::Close.Data.GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.Completed);
                 return;
             }
-            global::Close.Data.GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.InProgress);
+            global::Close.Data.GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.InProgess);
         }
 
         private void RestartTheGame()

@@ -5,14 +5,12 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Fluid.Classes.Theme.Effects;
 using Fluid.Controls;
 using Fluid.Classes;
-using Fluid;
 using Close.Classes;
 using Close.Properties;
 using System.Drawing.Imaging;
-using Close.Classes.RevertingChanges;
+using static Close.Classes.RevertingChanges;
 
 #endregion
 
@@ -371,7 +369,7 @@ namespace Close.Controls
 
                 if (text.Length > 0)
                 {
-                    Brush brush = new SolidBrush(Fluid.Classes.Theme.ThemeClass.Settings.NumpadForeColor);
+                    Brush brush = new SolidBrush(ThemeClass.Settings.NumpadForeColor);
 
                     // The text uses the same rectangle as the image, or the whole button when
                     // there is none, and is placed bottom-centred over it.

@@ -259,15 +259,17 @@ class KillerArea : Fluid.Controls.FluidControl {
             // The sampled and restored rectangles use y, not numY, so they stay one pixel above
             // the filled box.
             Transparency.GetPixelColorArea(hdc, numX, y, numWidth - 1, numHeight);
+            // While the hdc is out, g refuses to draw, so the label is drawn through the hdc.
+            Graphics label = Graphics.FromHdc(hdc);
             SolidBrush brush = new(dottedLineColor);
 
-            g.FillRegion(brush, new Region(new Rectangle(numX, numY, numWidth, numHeight)));
+            label.FillRegion(brush, new Region(new Rectangle(numX, numY, numWidth, numHeight)));
             SolidBrush writingBrush = new(Color.Silver);
             Font f = new(FontFamily.GenericSansSerif, 7, FontStyle.Bold);
             StringFormat format = new() {
                 Alignment = StringAlignment.Center
             };
-            g.DrawString(areaData.Sum.ToString(), f, writingBrush, new RectangleF(numX + 1, y, numWidth - 1, numHeight), format);
+            label.DrawString(areaData.Sum.ToString(), f, writingBrush, new RectangleF(numX + 1, y, numWidth - 1, numHeight), format);
             Transparency.SetRefreshColors(g, hdc, numX, y, numWidth - 1, numHeight);
 
         }

@@ -236,7 +236,7 @@ namespace Close.Data
 
         public void SaveGame(ushort gameId, string values, Int16[] notes, double elapsedTime)
         {
-            SaveGame(gameId, values, notes, elapsedTime, GameStates.Saved);
+            SaveGame(gameId, values, notes, elapsedTime, GameStates.InProgess);
         }
 
         public void SaveGame(ushort gameId, string values, Int16[] notes, double elapsedTime, GameStates currentState)
@@ -276,7 +276,7 @@ namespace Close.Data
         {
             //precte soubor s hrami a najde se, jestli je obsazena
             string filePath = Assembly.GetCallingAssembly().GetName().CodeBase;
-            filePath = filePath.Substring(0, filePath.LastIndexOf(@"\"));
+            filePath = Path.GetDirectoryName(new Uri(filePath).LocalPath);
             string dirPath = Path.Combine(filePath, @"Settings\userdata.bin");
 
             using (FileStream fs = new FileStream(dirPath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
@@ -326,7 +326,7 @@ namespace Close.Data
         public static void DeleteAllAboutGameFolder(List<ushort> gidKeys)
         {
             string filePath = Assembly.GetCallingAssembly().GetName().CodeBase;
-            filePath = filePath.Substring(0, filePath.LastIndexOf(@"\"));
+            filePath = Path.GetDirectoryName(new Uri(filePath).LocalPath);
             string dirPath = Path.Combine(filePath, @"Settings\userdata.bin");
             string dirPathDel = Path.Combine(filePath, @"Settings\userdata_delete.bin");
 
@@ -391,7 +391,7 @@ namespace Close.Data
         private GameData.SavedGameRow LoadValuesFromFile(ushort gameId)
         {
             string filePath = Assembly.GetCallingAssembly().GetName().CodeBase;
-            filePath = filePath.Substring(0, filePath.LastIndexOf(@"\"));
+            filePath = Path.GetDirectoryName(new Uri(filePath).LocalPath);
             string dirPath = Path.Combine(filePath, @"Settings");
             // The Settings folder is created here, so a first load on a fresh install finds a
             // directory for the file.
@@ -437,14 +437,14 @@ namespace Close.Data
         public void RefreshData()
         {
             ushort maxGame = gameData.GetMaxGameId();
-            for (ushort i = 90; i <= maxGame; i++)
+            for (ushort i = 92; i <= maxGame; i++)
             {
                 if (gameData.Imprinted.FindBygid(i) != null)
                     gameData.Imprinted.FindBygid(i).Delete();
             }
 
             byte maxLevel = gameData.GetMaxGameLevel();
-            for (byte i = 4; i <= maxLevel; i++)
+            for (byte i = 5; i <= maxLevel; i++)
             {
                 if (gameData.Level.FindBylid(i) != null)
                     gameData.Level.FindBylid(i).Delete();

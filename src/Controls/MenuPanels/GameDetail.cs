@@ -1,4 +1,5 @@
 using Close.Controls;
+using Close.Data;
 using Close.Properties;
 using System;
 
@@ -25,10 +26,10 @@ namespace Close.controls.MenuPanels
             {
                 switch (State)
                 {
-                    case (byte)SolvedState.Resi: return Resources.StateResi;
-                    case (byte)SolvedState.Vyreseno: return Resources.StateVyreseno;
-                    case (byte)SolvedState.Nereseno: return Resources.StateNereseno;
-                    // Any byte outside the three SolvedState values throws when the state is
+                    case (byte)GameStates.InProgess: return Resources.StateResi;
+                    case (byte)GameStates.Completed: return Resources.StateVyreseno;
+                    case (byte)GameStates.NotPlayed: return Resources.StateNereseno;
+                    // Any byte outside the three GameStates values throws when the state is
                     // displayed.
                     default: throw new ApplicationException("Incorrect game state");
                 }
