@@ -30,7 +30,7 @@ namespace Close.controls.GamePads
             base.InitControl();
             BackColor = ThemeClass.Settings.NumpadBackroundColor;
             int rowHeight = Height / 2;
-            int keyWidth = Width * 7 / 10 / 5;
+            int keyWidth = Width * 6 / 10 / 5;
 
             digits = new ButtonGroup2();
             digits.Bounds = new Rectangle(0, 0, keyWidth * 5, Height);
