@@ -256,7 +256,7 @@ namespace Fluid.Controls
         /// Draws straight onto the host's window, translated to this panel's origin; the drawing
         /// lasts until the next repaint. Without a shown host it draws onto a scratch bitmap.
         /// </summary>
-        public Graphics CreateGraphics()
+        public virtual Graphics CreateGraphics()
         {
             FluidHost host = FluidHost.Instance;
             Graphics g;
