@@ -1,5 +1,3 @@
-using System;
-
 namespace Close.Classes
 {
     /// <summary>
@@ -99,9 +97,6 @@ namespace Close.Classes
 
         public KillerData(byte[] buffer)
         {
-            if (buffer == null || buffer.Length < 3 || buffer.Length < 3 + buffer[2] * 2)
-                throw new ArgumentException("Incorrect killer data", "buffer");
-
             // 23 is column 2, row 3.
             _x = (byte)(buffer[0] / 10);
             _y = (byte)(buffer[0] % 10);

@@ -58,22 +58,6 @@ namespace Close.Data
         }
 
         /// <summary>
-        /// Clone (and so Copy) builds a fresh GameData and replaces its tables and columns, so the
-        /// table and column fields are looked up again by name.
-        /// </summary>
-        public override DataSet Clone()
-        {
-            GameData clone = (GameData)base.Clone();
-            clone.tableLevel = (LevelDataTable)clone.Tables["Level"];
-            clone.tableImprinted = (ImprintedDataTable)clone.Tables["Imprinted"];
-            clone.tableSavedGame = (SavedGameDataTable)clone.Tables["SavedGame"];
-            clone.tableLevel.InitVars();
-            clone.tableImprinted.InitVars();
-            clone.tableSavedGame.InitVars();
-            return clone;
-        }
-
-        /// <summary>
         /// The highest puzzle id in use, never less than the last built-in id 91.
         /// </summary>
         public ushort GetMaxGameId()
@@ -150,11 +134,6 @@ namespace Close.Data
                 get { return Rows.Count; }
             }
 
-            public LevelRow this[int index]
-            {
-                get { return (LevelRow)Rows[index]; }
-            }
-
             public LevelRow NewLevelRow()
             {
                 return (LevelRow)NewRow();
@@ -171,26 +150,6 @@ namespace Close.Data
             public LevelRow FindBylid(byte lid)
             {
                 return (LevelRow)Rows.Find(new object[] { lid });
-            }
-
-            /// <summary>
-            /// A clone gets new column objects, so the column fields are looked up again.
-            /// </summary>
-            public override DataTable Clone()
-            {
-                LevelDataTable clone = (LevelDataTable)base.Clone();
-                clone.InitVars();
-                return clone;
-            }
-
-            /// <summary>
-            /// Looks the column fields up again by name, after a clone replaced the columns.
-            /// </summary>
-            internal void InitVars()
-            {
-                columnlid = Columns["lid"];
-                columntitle = Columns["title"];
-                columngameType = Columns["gameType"];
             }
 
             protected override DataTable CreateInstance()
@@ -292,11 +251,6 @@ namespace Close.Data
                 get { return Rows.Count; }
             }
 
-            public ImprintedRow this[int index]
-            {
-                get { return (ImprintedRow)Rows[index]; }
-            }
-
             public ImprintedRow NewImprintedRow()
             {
                 return (ImprintedRow)NewRow();
@@ -353,23 +307,6 @@ namespace Close.Data
                     row.Delete();
                 }
                 return deleted;
-            }
-
-            public override DataTable Clone()
-            {
-                ImprintedDataTable clone = (ImprintedDataTable)base.Clone();
-                clone.InitVars();
-                return clone;
-            }
-
-            /// <summary>
-            /// Looks the column fields up again by name, after a clone replaced the columns.
-            /// </summary>
-            internal void InitVars()
-            {
-                columnvalues = Columns["values"];
-                columngid = Columns["gid"];
-                columnlid = Columns["lid"];
             }
 
             protected override DataTable CreateInstance()
@@ -486,11 +423,6 @@ namespace Close.Data
                 get { return Rows.Count; }
             }
 
-            public SavedGameRow this[int index]
-            {
-                get { return (SavedGameRow)Rows[index]; }
-            }
-
             public SavedGameRow NewSavedGameRow()
             {
                 return (SavedGameRow)NewRow();
@@ -514,26 +446,6 @@ namespace Close.Data
             public SavedGameRow FindBygid(ushort gid)
             {
                 return (SavedGameRow)Rows.Find(new object[] { gid });
-            }
-
-            public override DataTable Clone()
-            {
-                SavedGameDataTable clone = (SavedGameDataTable)base.Clone();
-                clone.InitVars();
-                return clone;
-            }
-
-            /// <summary>
-            /// Looks the column fields up again by name, after a clone replaced the columns.
-            /// </summary>
-            internal void InitVars()
-            {
-                columngid = Columns["gid"];
-                columnvalues = Columns["values"];
-                columnplayedtime = Columns["playedtime"];
-                columnnotes = Columns["notes"];
-                columnlast_played = Columns["last_played"];
-                columnstate = Columns["state"];
             }
 
             protected override DataTable CreateInstance()

@@ -162,31 +162,8 @@ namespace Fluid.Controls
             }
             g.ResetTransform();
             g.SetClip(visiblePart);
-            try
-            {
-                OnPaint(new FluidPaintEventArgs(g, abs) { Clip = visiblePart });
-            }
-            finally
-            {
-                ReleaseLeftHdc(g);
-            }
+            OnPaint(new FluidPaintEventArgs(g, abs) { Clip = visiblePart });
             PaintChildren(g, visiblePart);
-        }
-
-        /// <summary>
-        /// A control may call g.GetHdc() while painting (the program's KillerArea does). Until the
-        /// hdc is released GDI+ refuses most calls, so a hdc left held is released here.
-        /// </summary>
-        private static void ReleaseLeftHdc(Graphics g)
-        {
-            try
-            {
-                RectangleF unused = g.ClipBounds;
-            }
-            catch (Exception)
-            {
-                g.ReleaseHdc();
-            }
         }
 
         internal virtual void PaintChildren(Graphics g, Rectangle clip)
