@@ -88,10 +88,8 @@ namespace Close.Tests
             Assert.Equal('3', board.Cell(0, 0).FaceValue);
             board.Menu(Resources.Redo);
             Assert.Equal("3", board.Cell(0, 2).AllNotes);
-            Assert.False(RevertingChangesCanRedo());
+            Assert.False(Close.Classes.RevertingChanges.UndoRedoHistory.CanRedo);
         }
-
-        private static bool RevertingChangesCanRedo() => Close.Classes.RevertingChanges.UndoRedoHistory.CanRedo;
 
         [Fact]
         public void CorrectBoardIsSolvedOnceAndSavedAsSolved()
