@@ -111,9 +111,13 @@ namespace Close.Tests
     {
         public static string Folder => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings");
 
-        /// <summary>Forgets the imported levels, on disk and in memory.</summary>
+        /// <summary>
+        /// Forgets the imported levels, on disk and in memory. The Settings folder is made first,
+        /// as the program's start makes it (MyLog) before any screen touches the store.
+        /// </summary>
         public static void ClearImports()
         {
+            Directory.CreateDirectory(Folder);
             File.Delete(Path.Combine(Folder, "puzzles.bin"));
             GameDatabase.GamesData.RefreshData();
         }
