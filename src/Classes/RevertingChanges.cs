@@ -215,7 +215,7 @@ namespace Close.Classes
 		//s prazdnymi poli se nemaze - pouze nastavi jine indexy
 		public SudokuBoardAction Redo()
 		{
-			if (lastStepIndex < _historyList.Count)
+			if (lastStepIndex + 1 < _historyList.Count)
 			{
 				lastStepIndex += 1; //umi pushovat dalsi krok.
 			}

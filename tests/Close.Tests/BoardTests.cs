@@ -89,6 +89,10 @@ namespace Close.Tests
             board.Menu(Resources.Redo);
             Assert.Equal("3", board.Cell(0, 2).AllNotes);
             Assert.False(Close.Classes.RevertingChanges.UndoRedoHistory.CanRedo);
+            // A redo with nothing left to redo leaves the history where it is.
+            Close.Classes.RevertingChanges.UndoRedoHistory.Redo();
+            board.Menu(Resources.Undo);
+            Assert.Equal(string.Empty, board.Cell(0, 2).AllNotes);
         }
 
         [Fact]
