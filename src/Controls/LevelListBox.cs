@@ -28,14 +28,14 @@ namespace Close.Controls
             get
             {
                 // Items are either LevelDetail, shown by title, or GameDetail, shown by Id; any
-                // other type throws on the cast below.
+                // other type throws on the cast below. With no selection the text is null.
                 if (GetItem(SelectedItemIndex) is LevelDetail)
                 {
                     return ((LevelDetail)this.GetItem(this.SelectedItemIndex)).Title;
                 }
                 else
                 {
-                    return ((GameDetail)this.GetItem(this.SelectedItemIndex)).Id.ToString();
+                    return ((GameDetail)this.GetItem(this.SelectedItemIndex))?.Id.ToString();
                 }
             }
         }

@@ -84,11 +84,13 @@ namespace Close.Controls
                 // Level titles are longer than game ids, so the label widens to 200 and covers the
                 // state column, which stays empty for levels.
                 lblId.Bounds = new Rectangle(3, 3, 200, 20);
+                lblPlayedTime.Text = lblState.Text = lblDate.Text = String.Empty;
             }
             else if (value is GameDetail)
             {
                 GameDetail gd = value as GameDetail;
                 lblId.Text = gd.Id.ToString();
+                lblId.Bounds = new Rectangle(3, 3, 50, 20);
                 lblPlayedTime.Text = gd.TimeElapsedString;
                 lblState.Text = gd.StateString;
                 lblDate.Text = gd.LastPlayedDateString;

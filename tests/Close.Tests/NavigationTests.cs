@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Close.Classes;
 using Close.Controls;
+using Close.Data;
 using Close.controls.MenuPanels;
 using Close.Properties;
 using Fluid.Controls;
@@ -43,6 +46,29 @@ namespace Close.Tests
             Assert.Equal(Enumerable.Range(62, 29).Select(i => (ushort)i), Items(games).Cast<GameDetail>().Select(g => g.Id));
             games.GetControls().OfType<LevelListBox>().Single().SelectedItemIndex = 28;
             Assert.Equal("90", games.SelectedText);
+            games.GetControls().OfType<LevelListBox>().Single().SelectedItemIndex = -1;
+            Assert.Null(games.SelectedText);
+        }
+
+        [Fact]
+        public void RowTemplateShowsOnlyTheColumnsOfTheItemBoundLast()
+        {
+            LevelListBox list = new LevelListBox();
+            // The id, state, played time and date labels, in that order.
+            FluidLabel[] labels = list.ItemTemplate.GetControls().OfType<FluidLabel>().ToArray();
+            GameDetail game = new GameDetail(5, 75, DateTime.Now, (byte)GameStates.InProgess);
+            LevelDetail level = new LevelDetail(1, Resources.DifEasy, GameData.GameTypePossibilities.classic);
+            using (Bitmap bitmap = new Bitmap(240, 100))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                list.DataSource = new NotifyList { game, level };
+                list.OnPaint(new FluidPaintEventArgs(g, new Rectangle(0, 0, 240, 100)));
+                Assert.Equal(new[] { Resources.DifEasy, "", "", "" }, labels.Select(l => l.Text));
+
+                list.DataSource = new NotifyList { level, game };
+                list.OnPaint(new FluidPaintEventArgs(g, new Rectangle(0, 0, 240, 100)));
+                Assert.Equal(50, labels[0].Bounds.Width);
+            }
         }
 
         [Fact]
