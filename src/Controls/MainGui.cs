@@ -305,8 +305,10 @@ namespace Close.Controls
 
         private void mig_ExitClick(object sender, EventArgs e)
         {
-            // The game is saved before the exit handlers run.
+            // The game is saved before the exit handlers run. The shared history outlives this
+            // board, so its menu stops listening to it here.
             SaveGame();
+            global::Close.Classes.RevertingChanges.UndoRedoHistory.StepChanged -= UndoRedoHistory_StepChanged;
             if (ExitClick != null)
             {
                 ExitClick(this, e);

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using System.Reflection;
+using Close.Classes;
 using Close.Data;
 using Close.Properties;
 using Xunit;
@@ -18,6 +21,9 @@ namespace Close.Tests
             board.Key('9');
             board.Tap(0, 3);
             board.Menu(Resources.ExitLabel);
+            // The shared undo history no longer calls the closed board's menu.
+            Delegate listeners = (Delegate)typeof(RevertingChanges).GetField("StepChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RevertingChanges.UndoRedoHistory);
+            Assert.DoesNotContain(board.Gui, listeners.GetInvocationList().Select(d => d.Target));
 
             // A new GameDatabase reads the file as the program does after a restart.
             GameDatabase restarted = (GameDatabase)Activator.CreateInstance(typeof(GameDatabase), true);
