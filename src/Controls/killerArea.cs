@@ -82,7 +82,7 @@ class KillerArea : Fluid.Controls.FluidControl {
             } else if (length > 1) {
                 orient = 1;
             }
-        } else if (y == 3 && length >= 3) {
+        } else if (y == 3 && length > 3) {
             orient = 1;
         }
         if (y == 0) {
@@ -168,7 +168,7 @@ class KillerArea : Fluid.Controls.FluidControl {
                 // and moving left draws it on the top.
                 if (line.shift != beforeShiftValue) {
 
-                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsIn((byte)(areaData.x + line.shift), beforeShiftValue - line.shift, themeClass.ColBetweenGap) - dottedLineWdth;
+                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsBetweenCol(areaData.x + beforeShiftValue) - AddGapsBetweenCol(areaData.x + line.shift) - dottedLineWdth;
 
                     if (line.shift > beforeShiftValue) {
                         g.DrawLine(pen, x2, y2 - dottedLineWdth - 1, x2 + shiftBefore, y2 - dottedLineWdth - 1);
@@ -210,7 +210,7 @@ class KillerArea : Fluid.Controls.FluidControl {
 
                 if (line.shift != beforeShiftValue) {
 
-                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsIn((byte)(areaData.x + line.shift), beforeShiftValue - line.shift, themeClass.ColBetweenGap) - dottedLineWdth;
+                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsBetweenCol(areaData.x + beforeShiftValue) - AddGapsBetweenCol(areaData.x + line.shift) - dottedLineWdth;
 
                     if (line.shift > beforeShiftValue) {
                         g.DrawLine(pen, x3, y3 - dottedLineWdth - 1, x3 + shiftBefore, y3 - dottedLineWdth - 1);
@@ -246,6 +246,7 @@ class KillerArea : Fluid.Controls.FluidControl {
                 int y4 = (areaData.y + areaData.Lines.Length) * themeClass.GridHeight / 9 + AddGapsBetweenRow(areaData.y + areaData.Lines.Length) - dottedLineWdth - 1;
                 g.DrawLine(pen, x, y4, x + shiftBefore, y4);
             }
+            pen.Dispose();
 
             //draw num
             int numX = x + 1;
@@ -261,15 +262,17 @@ class KillerArea : Fluid.Controls.FluidControl {
             Transparency.GetPixelColorArea(hdc, numX, y, numWidth - 1, numHeight);
             // While the hdc is out, g refuses to draw, so the label is drawn through the hdc.
             Graphics label = Graphics.FromHdc(hdc);
-            SolidBrush brush = new(dottedLineColor);
+            using SolidBrush brush = new(dottedLineColor);
+            using Region region = new(new Rectangle(numX, numY, numWidth, numHeight));
 
-            label.FillRegion(brush, new Region(new Rectangle(numX, numY, numWidth, numHeight)));
-            SolidBrush writingBrush = new(Color.Silver);
-            Font f = new(FontFamily.GenericSansSerif, 7, FontStyle.Bold);
-            StringFormat format = new() {
+            label.FillRegion(brush, region);
+            using SolidBrush writingBrush = new(Color.Silver);
+            using Font f = new(FontFamily.GenericSansSerif, 7, FontStyle.Bold);
+            using StringFormat format = new() {
                 Alignment = StringAlignment.Center
             };
             label.DrawString(areaData.Sum.ToString(), f, writingBrush, new RectangleF(numX + 1, y, numWidth - 1, numHeight), format);
+            label.Dispose();
             Transparency.SetRefreshColors(g, hdc, numX, y, numWidth - 1, numHeight);
 
         }
