@@ -128,7 +128,7 @@ namespace Close.Controls
 
             #region Check button
             btnCheck = new FluidButton(string.Empty,
-                10 + 2 * squareW + 2, 4, squareW,
+                10 + 2 * squareW + 4, 4, squareW,
                 squareW);
 
             btnCheck.Image = Resources.check;
