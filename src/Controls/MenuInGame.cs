@@ -325,8 +325,8 @@ namespace Close.Controls
                 // With hours the output is "h:mm:ss" (3725 s gives "1:02:05"); below one hour it
                 // is "m:ss" (75 s gives "1:15") and the unused hours argument is skipped by the
                 // format string.
-                if (elapsed.Hours != 0)
-                    lblTime.Text = string.Format("{0}:{1}:{2}", elapsed.Hours, elapsed.Minutes.ToString("00"), elapsed.Seconds.ToString("00"));
+                if (elapsed.TotalHours >= 1)
+                    lblTime.Text = string.Format("{0}:{1}:{2}", (int)elapsed.TotalHours, elapsed.Minutes.ToString("00"), elapsed.Seconds.ToString("00"));
                 else
                     lblTime.Text = string.Format("{1}:{2}", elapsed.Hours, elapsed.Minutes, elapsed.Seconds.ToString("00"));
 

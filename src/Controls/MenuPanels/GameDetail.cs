@@ -41,15 +41,14 @@ namespace Close.controls.MenuPanels
             get
             {
                 TimeSpan tmsp = TimeSpan.FromSeconds(TimeElapsed);
-                if (tmsp.Hours == 0)
+                if (tmsp.TotalHours < 1)
                 {
                     // Under one hour, hours are dropped and minutes stay unpadded, e.g. 125
                     // seconds gives "2:05"; 3725 seconds gives "1:02:05" below.
                     return string.Format("{1}:{2}", tmsp.Hours, tmsp.Minutes, tmsp.Seconds.ToString("00"));
                 }
-                // Hours come from TimeSpan.Hours, so a full day or more wraps, e.g. 90000 seconds
-                // shows "1:00:00".
-                return string.Format("{0}:{1}:{2}", tmsp.Hours, tmsp.Minutes.ToString("00"), tmsp.Seconds.ToString("00"));
+                // Whole days count as hours, e.g. 90000 seconds shows "25:00:00".
+                return string.Format("{0}:{1}:{2}", (int)tmsp.TotalHours, tmsp.Minutes.ToString("00"), tmsp.Seconds.ToString("00"));
             }
         }
 
