@@ -335,8 +335,8 @@ namespace Close.Controls
             {
                 FluidButton btn = (FluidButton)sender;
 
-                Font f = new Font(FontFamily.GenericSansSerif, 7.0f, FontStyle.Regular);
-                StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+                using Font f = new Font(FontFamily.GenericSansSerif, 7.0f, FontStyle.Regular);
+                using StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
 
                 String text = btn.Text;
                 Graphics g = e.Graphics;
@@ -361,7 +361,7 @@ namespace Close.Controls
                         newTextSize.Y += 1;
                     }
 
-                    ImageAttributes imageAttributes = new ImageAttributes();
+                    using ImageAttributes imageAttributes = new ImageAttributes();
                     // Fuchsia pixels in the images are drawn as transparent.
                     imageAttributes.SetColorKey(Color.Fuchsia, Color.Fuchsia);
                     g.DrawImage(btn.Image, newTextSize, 0, 0, btn.Image.Width, btn.Image.Height, GraphicsUnit.Pixel, imageAttributes);
@@ -369,7 +369,7 @@ namespace Close.Controls
 
                 if (text.Length > 0)
                 {
-                    Brush brush = new SolidBrush(ThemeClass.Settings.NumpadForeColor);
+                    using Brush brush = new SolidBrush(ThemeClass.Settings.NumpadForeColor);
 
                     // The text uses the same rectangle as the image, or the whole button when
                     // there is none, and is placed bottom-centred over it.

@@ -48,7 +48,7 @@ namespace Close.controls.FFluid
             // Nothing, not even the box, is drawn when Text is empty.
             if (text.Length > 0)
             {
-                Brush brush = new SolidBrush(ThemeClass.Settings.NumpadForeColor);
+                using Brush brush = new SolidBrush(ThemeClass.Settings.NumpadForeColor);
                 string bigText = text;
                 string smallText = string.Empty;
 
@@ -58,7 +58,7 @@ namespace Close.controls.FFluid
                 // The box is 5 px shorter than the control; for a Height of 25 it is 20 px at (X +
                 // 2, Y + 2), and the fill is inset to 17 px.
                 int checkBoxSize = elementSize.Height - 5;
-                Pen p = new Pen(ThemeClass.Settings.NumpadForeColor);
+                using Pen p = new Pen(ThemeClass.Settings.NumpadForeColor);
                 g.DrawRectangle(p, new Rectangle(elementSize.X + 2, elementSize.Y + 2, checkBoxSize, checkBoxSize));
                 if (_isChecked)
                     g.FillRectangle(brush, new Rectangle(elementSize.X + 2 + 2, elementSize.Y + 2 + 2, checkBoxSize - 2 - 1, checkBoxSize - 2 - 1));
@@ -66,7 +66,7 @@ namespace Close.controls.FFluid
                 // While pressed, a frame is drawn around the whole control.
                 if (IsDown)
                 {
-                    Pen pen = new Pen(ThemeClass.Settings.NumpadForeColor);
+                    using Pen pen = new Pen(ThemeClass.Settings.NumpadForeColor);
                     g.DrawRectangle(pen, elementSize.X, elementSize.Y, elementSize.Width - 1, elementSize.Height - 1);
                 }
 

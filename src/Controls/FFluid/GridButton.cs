@@ -327,10 +327,12 @@ namespace Close.controls.FFluid
                 // Fixed digits use the imprinted colour unless the cell is marked as conflicting.
                 var color = _ConflictNumber ? new SolidBrush(ThemeClass.Settings.BoardForeColorConflict) : ThemeClass.Settings.BoardForeColorImprinted;
                 g.DrawString(txt, ThemeClass.bigFont, color, rectangleF, stringFormat);
+                // Only the conflict brush is made here; the imprinted one is the theme's own.
+                if (_ConflictNumber) color.Dispose();
             }
             else if (!string.IsNullOrEmpty(txt) && txt != " ")
             {
-                var color = base.IsDown ? new SolidBrush(ThemeClass.downTextbrush) : 
+                using var color = base.IsDown ? new SolidBrush(ThemeClass.downTextbrush) : 
                                            _ConflictNumber ? new SolidBrush(ThemeClass.Settings.BoardForeColorConflict) : new SolidBrush(ThemeClass.textBrush);
 
                 g.DrawString(txt, ThemeClass.bigFont, color, rectangleF, stringFormat);
@@ -396,7 +398,7 @@ namespace Close.controls.FFluid
                         spaced = chNotes;
                     }
 
-                    var stringFormat2 = new StringFormat();
+                    using var stringFormat2 = new StringFormat();
                     // Moves the notes one pixel right so they clear the left edge of the cell.
                     rectangleF.X = rectangleF.X + 1;
 
