@@ -23,7 +23,7 @@ namespace Close.Tests
             board.Menu(Resources.ExitLabel);
             // The shared undo history no longer calls the closed board's menu.
             Delegate listeners = (Delegate)typeof(RevertingChanges).GetField("StepChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RevertingChanges.UndoRedoHistory);
-            Assert.DoesNotContain(board.Gui, listeners.GetInvocationList().Select(d => d.Target));
+            Assert.True(listeners == null || !listeners.GetInvocationList().Any(d => d.Target == board.Gui));
 
             // A new GameDatabase reads the file as the program does after a restart.
             GameDatabase restarted = (GameDatabase)Activator.CreateInstance(typeof(GameDatabase), true);
