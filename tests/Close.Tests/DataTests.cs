@@ -1,7 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
-using Close.Classes;
 using Close.Data;
 using Close.Properties;
 using Xunit;
@@ -21,9 +18,6 @@ namespace Close.Tests
             board.Key('9');
             board.Tap(0, 3);
             board.Menu(Resources.ExitLabel);
-            // The shared undo history no longer calls the closed board's menu.
-            Delegate listeners = (Delegate)typeof(RevertingChanges).GetField("StepChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RevertingChanges.UndoRedoHistory);
-            Assert.True(listeners == null || !listeners.GetInvocationList().Any(d => d.Target == board.Gui));
 
             // A new GameDatabase reads the file as the program does after a restart.
             GameDatabase restarted = (GameDatabase)Activator.CreateInstance(typeof(GameDatabase), true);

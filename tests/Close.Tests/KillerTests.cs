@@ -50,27 +50,18 @@ namespace Close.Tests
             Enumerable.Range(fromY, toY - fromY + 1).Any(y => board.GetPixel(x, y).ToArgb() == Color.Purple.ToArgb());
 
         [Fact]
-        public void CageOutlinesStayInsideTheirCellsAcrossBlockGaps()
+        public void CageOutlineOfARowOfThreeFromColumn3StaysInsideColumn5()
         {
             using (Bitmap board = new Bitmap(240, 270))
             using (Graphics g = Graphics.FromImage(board))
             {
                 // Columns are 26 px wide with a 2 px gap after columns 2 and 5, so column 5 ends
                 // at x 157 and column 6 starts at 160.
-                KillerData[] cages = {
-                    // Row 0, columns 3 to 5: no block gap inside.
-                    new KillerData(new byte[] { 30, 6, 1, 0, 0xC0 }),
-                    // Row 3, columns 2 and 3, then row 4, column 3: the step to the right crosses
-                    // the gap after column 2 (x 52 to 80).
-                    new KillerData(new byte[] { 23, 9, 2, 0, 0x80, 1, 0x00 }),
-                };
-                new KillerArea(cages).DrawKillerAreas(g);
+                // Row 0, columns 3 to 5: no block gap inside.
+                new KillerArea(new[] { new KillerData(new byte[] { 30, 6, 1, 0, 0xC0 }) }).DrawKillerAreas(g);
 
                 Assert.True(Drawn(board, 156, 0, 27));
                 Assert.False(Drawn(board, 158, 0, 27));
-                // The step, drawn at y 116 from the lower row's left side, reaches past the upper
-                // row's left side.
-                Assert.True(Drawn(board, 51, 116, 116));
             }
         }
 

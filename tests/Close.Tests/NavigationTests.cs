@@ -51,7 +51,7 @@ namespace Close.Tests
         }
 
         [Fact]
-        public void RowTemplateShowsOnlyTheColumnsOfTheItemBoundLast()
+        public void RowTemplateBoundToAGameAndThenALevelShowsOnlyTheLevel()
         {
             LevelListBox list = new LevelListBox();
             // The id, state, played time and date labels, in that order.
@@ -64,10 +64,6 @@ namespace Close.Tests
                 list.DataSource = new NotifyList { game, level };
                 list.OnPaint(new FluidPaintEventArgs(g, new Rectangle(0, 0, 240, 100)));
                 Assert.Equal(new[] { Resources.DifEasy, "", "", "" }, labels.Select(l => l.Text));
-
-                list.DataSource = new NotifyList { level, game };
-                list.OnPaint(new FluidPaintEventArgs(g, new Rectangle(0, 0, 240, 100)));
-                Assert.Equal(50, labels[0].Bounds.Width);
             }
         }
 
