@@ -65,13 +65,13 @@ namespace Close
 
 		private void levelMenu_ItemClick(Object sender, ListBoxItemEventArgs e)
 		{
-			Int32 gid = ((LevelsPanel)sender).SelectedItem.Id;
-			GameData.GameTypePossibilities gtp = ((LevelsPanel)sender).SelectedItem.GameType;
+			Int32 levelId = ((LevelsPanel)sender).SelectedItem.Id;
+			GameData.GameTypePossibilities gameType = ((LevelsPanel)sender).SelectedItem.GameType;
 
 			((LevelsPanel)sender).Close();
 			((LevelsPanel)sender).Dispose();
 
-			this.OpenGamePanel(gid, gtp);
+			this.OpenGamePanel(levelId, gameType);
 		}
 
 		private Single DetectResolutionFactorY()
@@ -109,7 +109,7 @@ namespace Close
 
 			games.BindData();
 			games.ShowMaximized();
-			games.ButtonBackClicked += new EventHandler<EventArgs>(levelMenu_ButtonBackClicked);
+			games.ButtonBackClicked += new EventHandler<EventArgs>(gameMenu_ButtonBackClicked);
 			games.ItemClick += new EventHandler<ListBoxItemEventArgs>(gameMenu_ItemClick);
 		}
 
@@ -124,7 +124,7 @@ namespace Close
 			this.StartGame(gid);
 		}
 
-		private void levelMenu_ButtonBackClicked(Object sender, EventArgs e)
+		private void gameMenu_ButtonBackClicked(Object sender, EventArgs e)
 		{
 			((GamesPanel)sender).Close();
 			((GamesPanel)sender).Dispose();

@@ -159,12 +159,12 @@ namespace Close.Classes
                 // The directory is the one of the calling assembly, read from its CodeBase
                 // address.
                 string codeBase = Assembly.GetCallingAssembly().GetName().CodeBase;
-                string aktualniPutkaExe = Path.GetDirectoryName(new Uri(codeBase).LocalPath);
-				if (!Directory.Exists(aktualniPutkaExe))
+                string exeFolder = Path.GetDirectoryName(new Uri(codeBase).LocalPath);
+				if (!Directory.Exists(exeFolder))
 				{
-					Directory.CreateDirectory(aktualniPutkaExe);
+					Directory.CreateDirectory(exeFolder);
 				}
-				return Path.Combine(aktualniPutkaExe, "Settings\\puzzles.bin");
+				return Path.Combine(exeFolder, "Settings\\puzzles.bin");
 			}
 		}
 

@@ -207,9 +207,9 @@ namespace Close.Classes
 		/// </summary>
 		public SudokuBoardAction Undo()
 		{
-			SudokuBoardAction retSte = _historyList[lastStepIndex];
+			SudokuBoardAction step = _historyList[lastStepIndex];
 			Pop();
-			return retSte;
+			return step;
 		}
 
 		//s prazdnymi poli se nemaze - pouze nastavi jine indexy

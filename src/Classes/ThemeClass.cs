@@ -76,7 +76,7 @@ namespace Close.Classes
         [XmlIgnore] public Color BoardBackgroundSelected { get; set; } = Color.LightYellow;
         [XmlIgnore] public Color BoardForeColorConflict { get; set; } = Color.Red;
         [XmlIgnore] public Brush BoardForeColorImprinted { get; set; } = new SolidBrush(Color.Black);
-        [XmlIgnore] public Color NumpadBackroundColor { get; set; } = Color.FromArgb(48, 48, 48);
+        [XmlIgnore] public Color NumpadBackgroundColor { get; set; } = Color.FromArgb(48, 48, 48);
         [XmlIgnore] public Color NumpadForeColor { get; set; } = Color.White;
     }
 }

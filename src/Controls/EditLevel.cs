@@ -78,7 +78,7 @@ namespace Close.Controls
         private FluidButton AddButton(string text, int y, EventHandler click)
         {
             FluidButton button = new FluidButton(text, margin, y, ThemeClass.Settings.DisplayWidth - 2 * margin, buttonHeight);
-            button.BackColor = ThemeClass.Settings.NumpadBackroundColor;
+            button.BackColor = ThemeClass.Settings.NumpadBackgroundColor;
             button.ForeColor = ThemeClass.Settings.NumpadForeColor;
             button.Click += click;
             Controls.Add(button);

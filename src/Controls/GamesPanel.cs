@@ -41,7 +41,7 @@ namespace Close.Controls
             Controls.Add(list);
 
             FluidButton back = new FluidButton(Resources.Back, 0, height - backButtonHeight, width, backButtonHeight);
-            back.BackColor = ThemeClass.Settings.NumpadBackroundColor;
+            back.BackColor = ThemeClass.Settings.NumpadBackgroundColor;
             back.ForeColor = ThemeClass.Settings.NumpadForeColor;
             back.Click += new EventHandler(back_Click);
             Controls.Add(back);

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 /// The outline of every cage is drawn as a dashed line that follows the rows of the cage.
 /// </summary>
 class KillerArea : Fluid.Controls.FluidControl {
-    private const int dottedLineWdth = 1;
+    private const int dottedLineWidth = 1;
     private sbyte _minShift;
     private KillerData[] _areasData;
     private Color dottedLineColor = Color.Purple;
@@ -64,28 +64,28 @@ class KillerArea : Fluid.Controls.FluidControl {
         return orient * gap;
     }
     /// <summary>
-    /// Returns how many of the two block gaps a run of length cells crosses, counted from column y,
-    /// times gap. The y parameter is a column index here. From column 0 a run of 7 crosses 2 gaps,
-    /// a run of 4 crosses 1, and a run of 3 crosses none.
+    /// Returns how many of the two block gaps a run of length cells crosses, counted from the given
+    /// column, times gap. From column 0 a run of 7 crosses 2 gaps, a run of 4 crosses 1, and a run
+    /// of 3 crosses none.
     /// </summary>
-    private int AddGapsIn(byte y, int length, int gap) {
+    private int AddGapsIn(byte column, int length, int gap) {
         int orient = 0;
-        if (y == 1 || y == 4) {
+        if (column == 1 || column == 4) {
             if (length >= 6) {
                 orient = 2;
             } else if (length >= 3) {
                 orient = 1;
             }
-        } else if (y == 2 || y == 5) {
+        } else if (column == 2 || column == 5) {
             if (length >= 5) {
                 orient = 2;
             } else if (length > 1) {
                 orient = 1;
             }
-        } else if (y == 3 && length > 3) {
+        } else if (column == 3 && length > 3) {
             orient = 1;
         }
-        if (y == 0) {
+        if (column == 0) {
             if (length > 6) {
                 orient = 2;
             } else if (length > 3) {
@@ -136,7 +136,7 @@ class KillerArea : Fluid.Controls.FluidControl {
             yLength = themeClass.GridHeight / 9 - 1 - 1;
             xLength = themeClass.GridWidth / 9;
 
-            pen = new Pen(dottedLineColor, dottedLineWdth) {
+            pen = new Pen(dottedLineColor, dottedLineWidth) {
                 DashStyle = DashStyle.Dash
             };
 
@@ -144,7 +144,7 @@ class KillerArea : Fluid.Controls.FluidControl {
             // gaps it crosses, minus the pen width and one more pixel so the right edge stays
             // inside the row. With a 40 pixel cell, a gap of 4, a start column of 2 and a length
             // of 2, this is 80 + 4 - 1 - 1 = 82.
-            shiftBefore = ((areaData.Lines[0].length) * xLength) + AddGapsIn(areaData.x, areaData.Lines[0].length, themeClass.ColBetweenGap) - dottedLineWdth - 1;
+            shiftBefore = ((areaData.Lines[0].length) * xLength) + AddGapsIn(areaData.x, areaData.Lines[0].length, themeClass.ColBetweenGap) - dottedLineWidth - 1;
             beforeShiftValue = 0;
             previousEnd = x + shiftBefore;
 
@@ -168,23 +168,23 @@ class KillerArea : Fluid.Controls.FluidControl {
                 // and moving left draws it on the top.
                 if (line.shift != beforeShiftValue) {
 
-                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsBetweenCol(areaData.x + beforeShiftValue) - AddGapsBetweenCol(areaData.x + line.shift) - dottedLineWdth;
+                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsBetweenCol(areaData.x + beforeShiftValue) - AddGapsBetweenCol(areaData.x + line.shift) - dottedLineWidth;
 
                     if (line.shift > beforeShiftValue) {
-                        g.DrawLine(pen, x2, y2 - dottedLineWdth - 1, x2 + shiftBefore, y2 - dottedLineWdth - 1);
+                        g.DrawLine(pen, x2, y2 - dottedLineWidth - 1, x2 + shiftBefore, y2 - dottedLineWidth - 1);
                     } else {
                         g.DrawLine(pen, x2, y2, x2 + shiftBefore, y2);
                     }
 
                 }
 
-                shiftBefore = line.length * xLength + AddGapsIn((byte)(areaData.x + line.shift), line.length, themeClass.ColBetweenGap) - dottedLineWdth - 1;
+                shiftBefore = line.length * xLength + AddGapsIn((byte)(areaData.x + line.shift), line.length, themeClass.ColBetweenGap) - dottedLineWidth - 1;
 
                 // Joins the previous row's right edge to this one when they end at different x. A
                 // narrower row is stepped above its top, a wider one on it.
                 if (previousEnd != x2 + shiftBefore) {
                     if (previousEnd > x2 + shiftBefore) {
-                        g.DrawLine(pen, previousEnd, y2 - dottedLineWdth - 1, x2 + shiftBefore, y2 - dottedLineWdth - 1);
+                        g.DrawLine(pen, previousEnd, y2 - dottedLineWidth - 1, x2 + shiftBefore, y2 - dottedLineWidth - 1);
                     } else {
                         g.DrawLine(pen, previousEnd, y2, x2 + shiftBefore, y2);
                     }
@@ -210,10 +210,10 @@ class KillerArea : Fluid.Controls.FluidControl {
 
                 if (line.shift != beforeShiftValue) {
 
-                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsBetweenCol(areaData.x + beforeShiftValue) - AddGapsBetweenCol(areaData.x + line.shift) - dottedLineWdth;
+                    shiftBefore = ((beforeShiftValue - line.shift) * xLength) + AddGapsBetweenCol(areaData.x + beforeShiftValue) - AddGapsBetweenCol(areaData.x + line.shift) - dottedLineWidth;
 
                     if (line.shift > beforeShiftValue) {
-                        g.DrawLine(pen, x3, y3 - dottedLineWdth - 1, x3 + shiftBefore, y3 - dottedLineWdth - 1);
+                        g.DrawLine(pen, x3, y3 - dottedLineWidth - 1, x3 + shiftBefore, y3 - dottedLineWidth - 1);
                     } else {
                         g.DrawLine(pen, x3, y3, x3 + shiftBefore, y3);
                     }
@@ -222,15 +222,15 @@ class KillerArea : Fluid.Controls.FluidControl {
 
                 // The bottom edge sits one pen width plus one pixel above the next row's top, so
                 // it stays inside the cage's last row.
-                int y4 = (areaData.y + areaData.Lines.Length) * themeClass.GridHeight / 9 + AddGapsBetweenRow(areaData.y + areaData.Lines.Length) - dottedLineWdth - 1;
+                int y4 = (areaData.y + areaData.Lines.Length) * themeClass.GridHeight / 9 + AddGapsBetweenRow(areaData.y + areaData.Lines.Length) - dottedLineWidth - 1;
 
-                shiftBefore = line.length * xLength + AddGapsIn((byte)(areaData.x + line.shift), line.length, themeClass.ColBetweenGap) - dottedLineWdth - 1;
+                shiftBefore = line.length * xLength + AddGapsIn((byte)(areaData.x + line.shift), line.length, themeClass.ColBetweenGap) - dottedLineWidth - 1;
 
                 if (previousEnd != x3 + shiftBefore) {
                     // One pixel of slack is allowed here before the step is drawn above the row.
                     if (previousEnd > x3 + shiftBefore + 1) {
 
-                        g.DrawLine(pen, previousEnd, y3 - dottedLineWdth - 1, x3 + shiftBefore, y3 - dottedLineWdth - 1);
+                        g.DrawLine(pen, previousEnd, y3 - dottedLineWidth - 1, x3 + shiftBefore, y3 - dottedLineWidth - 1);
                     } else {
                         g.DrawLine(pen, previousEnd, y3, x3 + shiftBefore, y3);
                     }
@@ -243,7 +243,7 @@ class KillerArea : Fluid.Controls.FluidControl {
             } else {
                 // A cage with a single row only needs its bottom edge here. The top and sides were
                 // drawn before the loop.
-                int y4 = (areaData.y + areaData.Lines.Length) * themeClass.GridHeight / 9 + AddGapsBetweenRow(areaData.y + areaData.Lines.Length) - dottedLineWdth - 1;
+                int y4 = (areaData.y + areaData.Lines.Length) * themeClass.GridHeight / 9 + AddGapsBetweenRow(areaData.y + areaData.Lines.Length) - dottedLineWidth - 1;
                 g.DrawLine(pen, x, y4, x + shiftBefore, y4);
             }
             pen.Dispose();

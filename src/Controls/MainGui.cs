@@ -24,7 +24,7 @@ namespace Close.Controls
         private ushort _currentGameId;
         private ThemeClass.DisplayModes _gameMode;
         private Popup popup;
-        private KillerData[] _arreasData;
+        private KillerData[] _areasData;
         private MenuInGame mig;
         private GridButton previousButton;
         public EventHandler polickoClicked;
@@ -132,8 +132,8 @@ namespace Close.Controls
 
             if (gameType == global::Close.Data.GameData.GameTypePossibilities.killer)
             {
-                _arreasData = KillerDatabase.LoadKillerData(gameId);
-                KillerArea killerArea = new KillerArea(_arreasData);
+                _areasData = KillerDatabase.LoadKillerData(gameId);
+                KillerArea killerArea = new KillerArea(_areasData);
                 Controls.Add(killerArea);
                 RefreshAreasColors();
             }
@@ -171,7 +171,7 @@ namespace Close.Controls
 
             FlatButton menuButton = new FlatButton("<");
             menuButton.Bounds = new Rectangle(themeClass.DisplayWidth - ThemeClass.Settings.PopMenuSmallWidth, themeClass.DisplayHeight - themeClass.ButtonsPanelHeight, ThemeClass.Settings.PopMenuSmallWidth, themeClass.PopMenuHeight);
-            menuButton.BackColor = ThemeClass.Settings.NumpadBackroundColor;
+            menuButton.BackColor = ThemeClass.Settings.NumpadBackgroundColor;
             menuButton.ForeColor = ThemeClass.Settings.NumpadForeColor;
             menuButton.Click += new EventHandler(btnShowMenu_Click);
             Controls.Add(menuButton);
@@ -575,7 +575,7 @@ namespace Close.Controls
 
             // Killer sums are checked only when areas were loaded. With every cell already a
             // digit, AreKillerSumsValid needs exact totals.
-            if (_arreasData != null && !AreKillerSumsValid(_arreasData, values))
+            if (_areasData != null && !AreKillerSumsValid(_areasData, values))
             {
                 return false;
             }
@@ -692,9 +692,9 @@ namespace Close.Controls
                     }
                 }
 
-                if (_arreasData != null)
+                if (_areasData != null)
                 {
-                    foreach (KillerData area in _arreasData)
+                    foreach (KillerData area in _areasData)
                     {
                         int lineIndex = 0;
                         byte sum = 0;
@@ -728,9 +728,9 @@ namespace Close.Controls
             }
         }
 
-        private bool AreKillerSumsValid(KillerData[] arreasData, char[,] allButtonsValues)
+        private bool AreKillerSumsValid(KillerData[] areasData, char[,] allButtonsValues)
         {
-            foreach (KillerData area in arreasData)
+            foreach (KillerData area in areasData)
             {
                 int lineIndex = 0;
                 byte sum = 0;
@@ -805,11 +805,11 @@ namespace Close.Controls
             }
 
             // A fresh list is built on every refresh. Colours therefore depend only on the order
-            // of _arreasData.
+            // of _areasData.
             AreaColorList colorList = new AreaColorList();
-            if (_arreasData != null)
+            if (_areasData != null)
             {
-                foreach (KillerData area in _arreasData)
+                foreach (KillerData area in _areasData)
                 {
                     Color? color = colorList.GetColorForArea(area);
                     int row = area.y;

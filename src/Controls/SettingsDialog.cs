@@ -48,7 +48,7 @@ namespace Close.controls{
 			// 240 px wide it lands at x = 95.
 			ok.Bounds = new Rectangle((Bounds.Width - buttonWidth) / 2, 75, buttonWidth, 20);
 			ok.Click += new EventHandler(okBtn_Click);
-			ok.BackColor = Classes.ThemeClass.Settings.NumpadBackroundColor;
+			ok.BackColor = Classes.ThemeClass.Settings.NumpadBackgroundColor;
 			ok.ForeColor = Classes.ThemeClass.Settings.NumpadForeColor;
 			this.Controls.Add(ok);
 

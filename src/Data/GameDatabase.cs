@@ -290,8 +290,8 @@ namespace Close.Data
                 // seeking back one record.
                 while (fileReaded > 0)
                 {
-                    int red = fs.Read(lineBytes, 0, lineLength);
-                    if (red == 0)
+                    int bytesRead = fs.Read(lineBytes, 0, lineLength);
+                    if (bytesRead == 0)
                         break;
 
                     GameLine gl = new GameLine(lineBytes);
@@ -306,7 +306,7 @@ namespace Close.Data
                     break;
                     }
 
-                    readed += red;
+                    readed += bytesRead;
                     fileReaded -= lineLength;
                 }
                 // No record has this id, so the new record goes at the current position, which is
@@ -349,8 +349,8 @@ namespace Close.Data
 
                         while (fileReaded > 0)
                         {
-                            int red = fsRead.Read(lineBytes, 0, lineLength);
-                            if (red == 0)
+                            int bytesRead = fsRead.Read(lineBytes, 0, lineLength);
+                            if (bytesRead == 0)
                                 break;
 
                             GameLine gl = new GameLine(lineBytes);
@@ -358,7 +358,7 @@ namespace Close.Data
                             if (!gidKeys.Contains(gl.GameId))
                                 fsWrite.Write(lineBytes, 0, lineLength);
 
-                            readed += red;
+                            readed += bytesRead;
                             fileReaded -= lineLength;
                         }
                     }

@@ -31,7 +31,7 @@ namespace Close.controls.FFluid
         /// <summary>
         /// For normal play, conflicting numbers are rendered in Red.
         /// </summary>
-        private bool _ConflictNumber;
+        private bool _conflictNumber;
 
         /// <summary>
         /// Keeps track of notes in each button
@@ -284,7 +284,7 @@ namespace Close.controls.FFluid
         /// <summary>
         /// Sets inconflict mode for each button.
         /// </summary>
-        public bool ConflictNumber { set { _ConflictNumber = value; } }
+        public bool ConflictNumber { set { _conflictNumber = value; } }
 
         /// <summary>
         /// Logic for identifying the current button.
@@ -325,15 +325,15 @@ namespace Close.controls.FFluid
             if (_imprinted)
             {
                 // Fixed digits use the imprinted colour unless the cell is marked as conflicting.
-                var color = _ConflictNumber ? new SolidBrush(ThemeClass.Settings.BoardForeColorConflict) : ThemeClass.Settings.BoardForeColorImprinted;
+                var color = _conflictNumber ? new SolidBrush(ThemeClass.Settings.BoardForeColorConflict) : ThemeClass.Settings.BoardForeColorImprinted;
                 g.DrawString(txt, ThemeClass.bigFont, color, rectangleF, stringFormat);
                 // Only the conflict brush is made here; the imprinted one is the theme's own.
-                if (_ConflictNumber) color.Dispose();
+                if (_conflictNumber) color.Dispose();
             }
             else if (!string.IsNullOrEmpty(txt) && txt != " ")
             {
                 using var color = base.IsDown ? new SolidBrush(ThemeClass.downTextbrush) : 
-                                           _ConflictNumber ? new SolidBrush(ThemeClass.Settings.BoardForeColorConflict) : new SolidBrush(ThemeClass.textBrush);
+                                           _conflictNumber ? new SolidBrush(ThemeClass.Settings.BoardForeColorConflict) : new SolidBrush(ThemeClass.textBrush);
 
                 g.DrawString(txt, ThemeClass.bigFont, color, rectangleF, stringFormat);
             }

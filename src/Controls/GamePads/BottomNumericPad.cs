@@ -28,7 +28,7 @@ namespace Close.controls.GamePads
         protected override void InitControl()
         {
             base.InitControl();
-            BackColor = ThemeClass.Settings.NumpadBackroundColor;
+            BackColor = ThemeClass.Settings.NumpadBackgroundColor;
             int rowHeight = Height / 2;
             int keyWidth = Width * 6 / 10 / 5;
 
@@ -38,7 +38,7 @@ namespace Close.controls.GamePads
             for (int i = 0; i < keys.Length; i++)
             {
                 FluidButton key = new FluidButton(keys[i].ToString(), i % 5 * keyWidth, i / 5 * rowHeight, keyWidth, rowHeight);
-                key.BackColor = ThemeClass.Settings.NumpadBackroundColor;
+                key.BackColor = ThemeClass.Settings.NumpadBackgroundColor;
                 key.ForeColor = ThemeClass.Settings.NumpadForeColor;
                 group.Controls.Add(key);
             }
@@ -51,7 +51,7 @@ namespace Close.controls.GamePads
             Controls.Add(notesSwitch);
 
             FluidButton mode = new FluidButton(Resources.ModeLabel, sideX, rowHeight, Width - sideX, rowHeight);
-            mode.BackColor = ThemeClass.Settings.NumpadBackroundColor;
+            mode.BackColor = ThemeClass.Settings.NumpadBackgroundColor;
             mode.ForeColor = ThemeClass.Settings.NumpadForeColor;
             mode.Click += new EventHandler(mode_Click);
             Controls.Add(mode);

@@ -46,7 +46,7 @@ namespace Close.controls.GamePads
         private void AddButton(string text, int x, int y, int w, int h)
         {
             FluidButton button = new FluidButton(text, x, y, w, h);
-            button.BackColor = ThemeClass.Settings.NumpadBackroundColor;
+            button.BackColor = ThemeClass.Settings.NumpadBackgroundColor;
             button.ForeColor = ThemeClass.Settings.NumpadForeColor;
             button.Click += new EventHandler(button_Click);
             Controls.Add(button);
