@@ -144,10 +144,10 @@ namespace Close.Controls
             }
             else
             {
-                // A saved state of 3 is treated as solved. In that case the second argument is
-                // false and the solved flag is set, so no further edits are accepted.
-                _oneSecondTimer = new StopWatch(savedGame.playedtime, savedGame.state != 3);
-                _isSolved = savedGame.state == 3;
+                // A saved Completed state is treated as solved. In that case the second argument
+                // is false and the solved flag is set, so no further edits are accepted.
+                _oneSecondTimer = new StopWatch(savedGame.playedtime, savedGame.state != (byte)GameStates.Completed);
+                _isSolved = savedGame.state == (byte)GameStates.Completed;
             }
 
             // The history is cleared for this game id on every load.

@@ -223,12 +223,12 @@ namespace Close.Data
             {
                 idr = selDr as GameData.ImprintedRow;
                 // Memory first, then the save file; a game with no saved row is shown with zero
-                // time, MinValue as its date and state 1.
+                // time, MinValue as its date and state NotPlayed.
                 ggr = LoadValues(idr.gid);
                 if (ggr != null)
                     resultGames.Add(new GameDetail(idr.gid, ggr.playedtime, ggr.last_played, ggr.state));
                 else
-                    resultGames.Add(new GameDetail(idr.gid, 0, DateTime.MinValue, 1));
+                    resultGames.Add(new GameDetail(idr.gid, 0, DateTime.MinValue, (byte)GameStates.NotPlayed));
             }
 
             return resultGames;

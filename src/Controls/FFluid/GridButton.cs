@@ -229,7 +229,7 @@ namespace Close.controls.FFluid
             // undo redo operations based on what is stored in UndoRedoHistory
             // All values get logged in UndoRedoHistory based on user actions.
             // Undo a value
-            if (stepValue == -1981)
+            if (stepValue == RevertingChanges.NothingInValue)
             {
                 SetFaceValueWithoutHistory(' ');
             }
@@ -246,10 +246,10 @@ namespace Close.controls.FFluid
                 // plus 48 gives the character '5'.
                 SetFaceValueWithoutHistory((char)(BitConverter.GetBytes(stepValue * -1)[0] + 48));
 
-                // Records -1981 as the step when the cell was blank, so the opposite action clears
+                // Records NothingInValue as the step when the cell was blank, so the opposite action clears
                 // the value again.
                 if (value == ' ')
-                    notes = -1981;
+                    notes = RevertingChanges.NothingInValue;
             }
             else
             {
