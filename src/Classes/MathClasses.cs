@@ -79,7 +79,7 @@ namespace Close.Classes
 
 				for (int j = valuesOld.Length; j < valuesNew.Length; j++)
 				{
-					valuesOldTemp[j] = (char)48;
+					valuesOldTemp[j] = '0';
 				}
 				valuesOld = valuesOldTemp;
 			}
@@ -94,14 +94,14 @@ namespace Close.Classes
 
 				for (int j = valuesNew.Length; j < valuesOld.Length; j++)
 				{
-					valuesNewTemp[j] = (char)48;
+					valuesNewTemp[j] = '0';
 				}
 				valuesNew = valuesNewTemp;
 			}
 			char[] retVal = new char[valuesOld.Length];
 			for (int i = 0; i < valuesOld.Length; i++)
 			{
-				if ((valuesOld[i] == (char)48) && (valuesNew[i] > 48)) retVal[i] = '1'; else retVal[i] = '0';
+				if ((valuesOld[i] == '0') && (valuesNew[i] > '0')) retVal[i] = '1'; else retVal[i] = '0';
 			}
 			return new string(retVal);
 		}
@@ -127,7 +127,7 @@ namespace Close.Classes
 
 				for (int j = valuesOld.Length; j < valuesNew.Length; j++)
 				{
-					valuesOldTemp[j] = (char)48;
+					valuesOldTemp[j] = '0';
 				}
 				valuesOld = valuesOldTemp;
 			}
@@ -142,15 +142,15 @@ namespace Close.Classes
 
 				for (int j = valuesNew.Length; j < valuesOld.Length; j++)
 				{
-					valuesNewTemp[j] = (char)48;
+					valuesNewTemp[j] = '0';
 				}
 				valuesNew = valuesNewTemp;
 			}
 			char[] retVal = new char[valuesOld.Length];
 			for (int i = 0; i < valuesOld.Length; i++)
 			{
-				if (valuesOld[i] == (char)48) 
-                    retVal[i] = (char)48; 
+				if (valuesOld[i] == '0') 
+                    retVal[i] = '0'; 
                 else 
                     retVal[i] = valuesNew[i];
 			}

@@ -131,7 +131,7 @@ namespace Close.Classes
 			{
 				// Digits are stored negated and notes as they are, so the sign tells them apart;
 				// an old digit 7 is stored as -7.
-				_historyList.Add(new SudokuBoardAction(RowColumn, (short)((short)-1 * oldValue)));
+				_historyList.Add(new SudokuBoardAction(RowColumn, (short)-oldValue));
 			}
 			lastStepIndex += 1;
 		}
@@ -147,9 +147,9 @@ namespace Close.Classes
 			}
 			else
 			{
-				// Maps '0' to '9' to 0 to 9 by subtracting code 48, and a space means an empty
+				// Maps '0' to '9' to 0 to 9 by subtracting '0', and a space means an empty
 				// cell.
-				return (byte)(value - (char)48);
+				return (byte)(value - '0');
 			}
 		}
 

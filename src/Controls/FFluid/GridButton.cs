@@ -224,7 +224,7 @@ namespace Close.controls.FFluid
         public void SetValueFromUndoRedo(byte rowColumn, short stepValue, char value,short note,bool undo)
         {
             // converts the char to a byte and negates it
-            short notes = (short)(-1*(RevertingChanges.convertCharToByte(value)));
+            short notes = (short)-RevertingChanges.convertCharToByte(value);
 
             // undo redo operations based on what is stored in UndoRedoHistory
             // All values get logged in UndoRedoHistory based on user actions.
@@ -243,8 +243,8 @@ namespace Close.controls.FFluid
             else if (stepValue < 0)
             {
                 // A negative step carries a digit as its negated byte value; e.g. -5 becomes 5,
-                // plus 48 gives the character '5'.
-                SetFaceValueWithoutHistory((char)(BitConverter.GetBytes(stepValue * -1)[0] + 48));
+                // plus '0' gives the character '5'.
+                SetFaceValueWithoutHistory((char)(BitConverter.GetBytes(-stepValue)[0] + '0'));
 
                 // Records NothingInValue as the step when the cell was blank, so the opposite action clears
                 // the value again.
@@ -293,7 +293,7 @@ namespace Close.controls.FFluid
         {
             // Reads the two characters at index 7 and 8 of Name as decimal digits, so "button34"
             // gives 34; Name must be at least nine characters with digits there.
-            get { return (byte)((byte)((Name[7] - 48) * 10) + (byte)(Name[8] - 48)); }
+            get { return (byte)((Name[7] - '0') * 10 + Name[8] - '0'); }
         }
 
         /// <summary>
