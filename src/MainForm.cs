@@ -90,8 +90,6 @@ namespace Close
 		{
 			_levelMenu = new LevelsPanel();
 
-			LevelsPanel clonedMenu = new LevelsPanel();
-
 			this.SetMenu(Screens.SelectLevel);
 
 			_levelMenu.ShowMaximized();
@@ -204,8 +202,7 @@ namespace Close
 
 			if (ReLoadLevels == true)
 			{
-				GameDatabase gd = GameDatabase.GamesData;
-				gd.RefreshData();
+				GameDatabase.GamesData.RefreshData();
 				_levelMenu.Reload();
 			}
 		}

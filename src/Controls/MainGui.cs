@@ -35,7 +35,7 @@ namespace Close.Controls
 
         public event EventHandler ExitClick;
 
-        public MainGui(ushort gameId, global::Close.Data.GameData.GameTypePossibilities gameType)
+        public MainGui(ushort gameId, GameData.GameTypePossibilities gameType)
         {
             int gridHeight = themeClass.GridHeight;
             int gridWidth = themeClass.GridWidth;
@@ -44,7 +44,7 @@ namespace Close.Controls
             int colGap = themeClass.ColBetweenGap;
             int topOffset = 0;
             int leftOffset = 0;
-            global::Close.Data.GameData.SavedGameRow savedGame = global::Close.Data.GameDatabase.GamesData.LoadValues(gameId);
+            GameData.SavedGameRow savedGame = GameDatabase.GamesData.LoadValues(gameId);
 
             for (int row = 0; row < 9; row++)
             {
@@ -56,9 +56,9 @@ namespace Close.Controls
 
                     // Only classic games read given digits. In a killer game every cell starts
                     // editable.
-                    if (gameType == global::Close.Data.GameData.GameTypePossibilities.classic)
+                    if (gameType == GameData.GameTypePossibilities.classic)
                     {
-                        byte imprintedValue = global::Close.Data.GameDatabase.GamesData.GetImprintedValue(gameId, row, col);
+                        byte imprintedValue = GameDatabase.GamesData.GetImprintedValue(gameId, row, col);
                         // The stored imprint is compared with the character code of '0'. A '0'
                         // means the cell was not given, and any other value is shown as a fixed
                         // character.
@@ -103,7 +103,7 @@ namespace Close.Controls
                     button.Height = gridHeight / 9;
                     button.Top = gridHeight / 9 * row + topOffset;
                     button.Left = gridWidth / 9 * col + leftOffset;
-                    button.KillerSudokuGameType = gameType == global::Close.Data.GameData.GameTypePossibilities.killer;
+                    button.KillerSudokuGameType = gameType == GameData.GameTypePossibilities.killer;
                     button.Bounds = new Rectangle(button.Left, button.Top, button.Width, button.Height);
 
                     // A gap is added after columns 2 and 5. leftOffset is reset for each row, so
@@ -130,7 +130,7 @@ namespace Close.Controls
                 }
             }
 
-            if (gameType == global::Close.Data.GameData.GameTypePossibilities.killer)
+            if (gameType == GameData.GameTypePossibilities.killer)
             {
                 _areasData = KillerDatabase.LoadKillerData(gameId);
                 KillerArea killerArea = new KillerArea(_areasData);
@@ -151,7 +151,7 @@ namespace Close.Controls
             }
 
             // The history is cleared for this game id on every load.
-            global::Close.Classes.RevertingChanges.UndoRedoHistory.Clear((uint)gameId);
+            RevertingChanges.UndoRedoHistory.Clear((uint)gameId);
         }
 
         protected override void InitControl()
@@ -159,12 +159,11 @@ namespace Close.Controls
             base.InitControl();
             polickoClicked += new EventHandler(WriteToPolicko);
 
-            BottomNumericPad numericPad = new BottomNumericPad(0, themeClass.DisplayHeight - themeClass.ButtonsPanelHeight, themeClass.DisplayWidth - 1 - ThemeClass.Settings.PopMenuSmallWidth, themeClass.ButtonsPanelHeight);
-            keyPad = numericPad;
-            numericPad.EnableDoubleBuffer = false;
-            numericPad.Bounds = new Rectangle(1, themeClass.DisplayHeight - themeClass.ButtonsPanelHeight, themeClass.DisplayWidth - ThemeClass.Settings.PopMenuSmallWidth, themeClass.ButtonsPanelHeight);
-            numericPad.ChangeModeClicked += new EventHandler(numsPad_ChangeModeClicked);
-            Controls.Add(numericPad);
+            keyPad = new BottomNumericPad(0, themeClass.DisplayHeight - themeClass.ButtonsPanelHeight, themeClass.DisplayWidth - 1 - ThemeClass.Settings.PopMenuSmallWidth, themeClass.ButtonsPanelHeight);
+            keyPad.EnableDoubleBuffer = false;
+            keyPad.Bounds = new Rectangle(1, themeClass.DisplayHeight - themeClass.ButtonsPanelHeight, themeClass.DisplayWidth - ThemeClass.Settings.PopMenuSmallWidth, themeClass.ButtonsPanelHeight);
+            keyPad.ChangeModeClicked += new EventHandler(numsPad_ChangeModeClicked);
+            Controls.Add(keyPad);
 
             _gameMode = ThemeClass.Settings.DisplayMode;
             keyPad.SwitchToMode(_gameMode == ThemeClass.DisplayModes.SingleNumber || _gameMode == ThemeClass.DisplayModes.Mixed);
@@ -205,7 +204,7 @@ namespace Close.Controls
 
         private void ShowSolvedDialog()
         {
-            System.Windows.Forms.MessageBox.Show(global::Close.Properties.Resources.Congratulation);
+            System.Windows.Forms.MessageBox.Show(Properties.Resources.Congratulation);
         }
 
         private void numsPad_ChangeModeClicked(object sender, EventArgs e)
@@ -238,7 +237,7 @@ namespace Close.Controls
                 mig.UndoEvent += new MenuInGame.UndoRedoDelegate(mig_Undo);
                 mig.RedoEvent += new MenuInGame.UndoRedoDelegate(mig_Redo);
                 mig.CheckGame += new EventHandler(mig_CheckGame);
-                global::Close.Classes.RevertingChanges.UndoRedoHistory.StepChanged += new global::Close.Classes.RevertingChanges.UndoChangeRedoDelagate(UndoRedoHistory_StepChanged);
+                RevertingChanges.UndoRedoHistory.StepChanged += new RevertingChanges.UndoChangeRedoDelagate(UndoRedoHistory_StepChanged);
                 mig.Visible = false;
             }
 
@@ -276,17 +275,17 @@ namespace Close.Controls
             SettingsDialog.Show();
         }
 
-        private void mig_Undo(global::Close.Classes.RevertingChanges.SudokuBoardAction e)
+        private void mig_Undo(RevertingChanges.SudokuBoardAction e)
         {
             mig_UndoRedo(e, true);
         }
 
-        private void mig_Redo(global::Close.Classes.RevertingChanges.SudokuBoardAction e)
+        private void mig_Redo(RevertingChanges.SudokuBoardAction e)
         {
             mig_UndoRedo(e, false);
         }
 
-        private void mig_UndoRedo(global::Close.Classes.RevertingChanges.SudokuBoardAction e, bool undo)
+        private void mig_UndoRedo(RevertingChanges.SudokuBoardAction e, bool undo)
         {
             foreach (FluidControl control in this.GetControls())
             {
@@ -308,7 +307,7 @@ namespace Close.Controls
             // The game is saved before the exit handlers run. The shared history outlives this
             // board, so its menu stops listening to it here.
             SaveGame();
-            global::Close.Classes.RevertingChanges.UndoRedoHistory.StepChanged -= UndoRedoHistory_StepChanged;
+            RevertingChanges.UndoRedoHistory.StepChanged -= UndoRedoHistory_StepChanged;
             if (ExitClick != null)
             {
                 ExitClick(this, e);
@@ -774,10 +773,10 @@ namespace Close.Controls
             {
                 // Blanks are stored as '0', which the constructor turns back into ' ' when
                 // loading.
-                global::Close.Data.GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.Completed);
+                GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.Completed);
                 return;
             }
-            global::Close.Data.GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.InProgess);
+            GameDatabase.GamesData.SaveGame(_currentGameId, new string(faceValues).Replace(" ", "0"), notes, _oneSecondTimer.ElapsedTime, GameStates.InProgess);
         }
 
         private void RestartTheGame()
@@ -792,7 +791,7 @@ namespace Close.Controls
                 }
             }
             _isSolved = false;
-            global::Close.Classes.RevertingChanges.UndoRedoHistory.Clear();
+            RevertingChanges.UndoRedoHistory.Clear();
         }
 
         private void RefreshAreasColors()

@@ -250,7 +250,6 @@ namespace Close.Data
             }
 
             DateTime d = DateTime.Now;
-            GameStates gs = currentState;
 
             // An existing row is updated in place; otherwise a new row is linked to its imprinted
             // puzzle by gid.
@@ -260,16 +259,16 @@ namespace Close.Data
                 item.values = values;
                 item.SetNotes(notes);
                 item.playedtime = elapsedTime;
-                item.state = (byte)gs;
+                item.state = (byte)currentState;
                 item.last_played = d;
             }
             else
             {
-                gameData.SavedGame.AddSavedGameRow(gameData.Imprinted.FindBygid(gameId), values, elapsedTime, notesInBytes, d, (byte)gs);
+                gameData.SavedGame.AddSavedGameRow(gameData.Imprinted.FindBygid(gameId), values, elapsedTime, notesInBytes, d, (byte)currentState);
             }
 
             // The file is written on every save, so the in-memory row and the file stay in step.
-            SaveValuesToFile(gameId, values, notes, elapsedTime, d, gs);
+            SaveValuesToFile(gameId, values, notes, elapsedTime, d, currentState);
         }
 
         private void SaveValuesToFile(ushort gameId, string values, Int16[] notes, double elapsedTime, DateTime lastPlayed, GameStates state)
@@ -303,7 +302,7 @@ namespace Close.Data
                         GameLine gl2 = new GameLine(gameId, values, notes, elapsedTime, lastPlayed, state);
                         fs.Write(gl2.GetLineInBytes(), 0, lineLength);
                         saved = true;
-                    break;
+                        break;
                     }
 
                     readed += bytesRead;
@@ -473,7 +472,6 @@ namespace Close.Data
             {
                 get
                 {
-                    ASCIIEncoding a = new ASCIIEncoding();
                     StringBuilder sb = new StringBuilder(81);
                     for (int i = 0; i < 9; i++)
                     {
@@ -510,7 +508,7 @@ namespace Close.Data
 
                 // Byte layout: id at 0, digit groups from 2, notes from 38, elapsed time at 200,
                 // ticks at 208, state at 216.
-                _gameId = (ushort)BitConverter.ToUInt16(line, 0);
+                _gameId = BitConverter.ToUInt16(line, 0);
                 for (int i = 0; i < 81; i++)
                 {
                     _values[i] = line[2 + i];

@@ -10,7 +10,7 @@ namespace Close.Data
         public static KillerData[] LoadKillerData(ushort gameId)
         {
             // memory stream with data
-            System.IO.Stream stream = new System.IO.MemoryStream();
+            Stream stream = new MemoryStream();
             // Game id 91 uses the built-in demo layout instead of the database.
             if (gameId == 91) // data pro demo soudoku :)
             {
@@ -19,7 +19,7 @@ namespace Close.Data
             }
             else
             {
-                byte[] buffer = Close.Data.GameDatabase.GamesData.GetImprintedRawDataForKiller(gameId);
+                byte[] buffer = GameDatabase.GamesData.GetImprintedRawDataForKiller(gameId);
                 stream.Write(buffer, 0, buffer.Length); //zapsani do streamu
             }
             // Rewinds to the start after writing; otherwise the reads below would begin at the
@@ -30,9 +30,7 @@ namespace Close.Data
 
             // predpokladam start = 0
             int start = 0;
-            KillerData[] retVal = new KillerData[81];
             ArrayList arrLst = new ArrayList();
-            int loadedGames = 0;
             // Each record is two header bytes, a count byte n, then 2n bytes. The whole 3 + 2n
             // bytes go to KillerData; n = 3 gives 9 bytes.
             while (start < endOfStream)
@@ -50,11 +48,9 @@ namespace Close.Data
                 stream.Read(buffer, 3, lengthOfBytesToRead * 2);
                 start = start + 3 + lengthOfBytesToRead * 2;
                 arrLst.Add(new KillerData(buffer));
-                loadedGames++;
             }
-            // The result holds exactly as many entries as records read, not 81.
-            retVal = (KillerData[])arrLst.ToArray(typeof(KillerData));
-            return retVal;
+            // The result holds exactly as many entries as records read.
+            return (KillerData[])arrLst.ToArray(typeof(KillerData));
         }
     }
 }

@@ -43,8 +43,7 @@ namespace Close.controls.FFluid
 
         protected override void PaintText(FluidPaintEventArgs e)
         {
-            FluidButton btn = this;
-            String text = btn.Text;
+            string text = Text;
             // Nothing, not even the box, is drawn when Text is empty.
             if (text.Length > 0)
             {

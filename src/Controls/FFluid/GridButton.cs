@@ -144,11 +144,8 @@ namespace Close.controls.FFluid
             RevertingChanges.UndoRedoHistory.Push(PositionRowColumn, AllNotesInInt, (short)num, true);
             if (num == 0)
             {
-                // The outer loop only repeats the clearing; one pass of the inner loop already
-                // sets every note off.
-                foreach (bool i in _notes)
-                    for (int j = 0; j < _notes.Length; j++)
-                        _notes[j] = false;
+                for (int j = 0; j < _notes.Length; j++)
+                    _notes[j] = false;
                 return;
             }
             _notes[num - 1] = !_notes[num - 1];
