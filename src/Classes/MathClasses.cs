@@ -1,5 +1,3 @@
-using System.Globalization;
-
 namespace Close.Classes
 {
     /// <summary>
@@ -159,18 +157,4 @@ namespace Close.Classes
 		#endregion substract
 
 	}
-
-     /// <summary>
-     /// deni se v lockalizovanem prostredi obcas chybny vypocet double!
-     /// </summary>
-    static partial class MobileGlobalization
-    {
-        static MobileGlobalization()
-        {
-            #if PocketPC
-                CurrentCulture = new CultureInfo("CS-cz", true);
-                CurrentUICulture = new CultureInfo("EN", true);
-            #endif
-        }
-    }
 }

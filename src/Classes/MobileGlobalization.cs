@@ -7,8 +7,19 @@ namespace Close.Classes
 	/// <summary>
 	/// Helper class for globalization
 	/// </summary>
-	public static partial class MobileGlobalization
+	public static class MobileGlobalization
 	{
+		/// <summary>
+		/// deni se v lockalizovanem prostredi obcas chybny vypocet double!
+		/// </summary>
+		static MobileGlobalization()
+		{
+			#if PocketPC
+				CurrentCulture = new CultureInfo("CS-cz", true);
+				CurrentUICulture = new CultureInfo("EN", true);
+			#endif
+		}
+
 		public static event EventHandler CurrentCultureChanged;
 
 		public static event EventHandler CurrentUICultureChanged;
