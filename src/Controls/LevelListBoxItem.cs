@@ -3,14 +3,14 @@ using Close.controls.MenuPanels;
 namespace Close.Controls
 {
 	/// <summary>
-	/// 关卡选择菜单项对象
+	/// Item of the level selection menu
 	/// </summary>
 	internal class LevelListBoxItem : NotifyItemBase
 	{
 		LevelDetail category;
 
 		/// <summary>
-		/// 菜单项代表的关卡分组对象
+		/// The level that the item stands for
 		/// </summary>
 		public LevelDetail Category
 		{
@@ -25,7 +25,7 @@ namespace Close.Controls
 		}
 
 		/// <summary>
-		/// 菜单显示标题
+		/// Title shown in the menu
 		/// </summary>
 		public string Title
 		{
@@ -38,7 +38,7 @@ namespace Close.Controls
 		}
 
 		/// <summary>
-		/// 关卡分组对应的数据库里的ID
+		/// The level's id in the database
 		/// </summary>
 		public int Lid
 		{

@@ -1,5 +1,3 @@
-using Close.controls.FFluid;
-
 namespace Close.Data
 {
     /// <summary>
