@@ -50,8 +50,7 @@ namespace Close.Classes
 				// Read until end of file
 				while (textReader.Read())
 				{
-					XmlNodeType nType = textReader.NodeType;
-                    if (nType == XmlNodeType.Element && textReader.IsStartElement())
+                    if (textReader.NodeType == XmlNodeType.Element && textReader.IsStartElement())
                     {
                         // The root must be opensudoku for classic or klosesudoku for killer, in
                         // any letter case. Any other element before it aborts the import.

@@ -63,10 +63,10 @@ namespace Close.controls{
 		/// zobrazení nastavení
 		/// </summary>
 		public static void Show() {
-			SettingsDialog awDialog = new SettingsDialog();
+			SettingsDialog dialog = new SettingsDialog();
 			// Each call builds a new dialog, which opens and closes with the same transition from
 			// the bottom.
-			awDialog.ShowModal(Fluid.Controls.ShowTransition.FromBottom);
+			dialog.ShowModal(Fluid.Controls.ShowTransition.FromBottom);
 		}
 
 		private void okBtn_Click(object sender, EventArgs e) {

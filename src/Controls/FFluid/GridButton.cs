@@ -403,5 +403,5 @@ namespace Close.controls.FFluid
                 }
             }
         }
-        }
+    }
 }
